@@ -1,0 +1,10 @@
+namespace NGSolutionGlobals
+{
+	/// <summary>
+	/// The firmware chosen to download.
+	/// </summary>
+	public class FirmwareUpdateItem
+	{
+		public string Firmware { get; set; }
+	}
+}
