@@ -212,14 +212,14 @@ namespace NGApplicationManager
 				}
 			}
 
-			ScannerCount = OnlineScannerTree.Count;
-			SlowProcessFinishied?.Invoke(this, EventArgs.Empty);
-			DSLAsyncCommandCompleted?.Invoke(this, EventArgs.Empty);
-
 			if (HotSwap && SwapJob != null)
 			{
 				RunSwapJob(attached);
 			}
+
+			ScannerCount = OnlineScannerTree.Count;
+			SlowProcessFinishied?.Invoke(this, EventArgs.Empty);
+			DSLAsyncCommandCompleted?.Invoke(this, EventArgs.Empty);
 		}
 
 		public void ClearOfflineList()

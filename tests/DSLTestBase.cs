@@ -60,7 +60,8 @@ public abstract class DSLTestBase
 	{
 		using (CountdownEvent completed = new CountdownEvent(completions))
 		{
-			EventHandler handler = (sender, e) => completed.Signal();
+			// A change of Scanners.xml may bring one refresh more than awaited.
+			EventHandler handler = (sender, e) => { if (!completed.IsSet) completed.Signal(); };
 			DSL.DSLAsyncCommandCompleted += handler;
 			action();
 			bool done = completed.Wait(10000);
