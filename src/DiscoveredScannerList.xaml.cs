@@ -40,8 +40,7 @@ namespace NGDiscoveredScannerListContent
 		private WaitAnimationDialog waitDialog;
 
 		/// <summary>
-		/// Set only by ucMenuBar_Refresh and never reset in this class, so every later
-		/// async-command completion tries to close waitDialog, including one already closed.
+		/// Set by ucMenuBar_Refresh while waitDialog is shown; reset when a completion closes it.
 		/// </summary>
 		private bool IsWaitDialogActive = false;
 
@@ -251,6 +250,7 @@ namespace NGDiscoveredScannerListContent
 						// waitDialog was shown modally in ucMenuBar_Refresh; closing it here is
 						// what lets that ShowDialog call return.
 						waitDialog.Close();
+						IsWaitDialogActive = false;
 					}));
 			}
 
@@ -1042,11 +1042,12 @@ namespace NGDiscoveredScannerListContent
 		}
 
 		/// <summary>
-		/// Any busy scanner disables both menus. After the loop both are enabled anyway, so the
-		/// per-scanner capability check is overwritten whenever the loop finishes.
+		/// Both menus start enabled; any busy scanner disables both, and each scanner's plug-in
+		/// sets the firmware menu by its firmware-download capability.
 		/// </summary>
 		private void SetMenuOptionActivation()
 		{
+				this.SetLoadconfigFWUpdateEnability(true, true);
 				foreach (ScannerEx scanner in this.ucOnlineList.SelectedItems)
 				{
 					if (scanner.IsBusy)
@@ -1066,7 +1067,6 @@ namespace NGDiscoveredScannerListContent
 						}
 					}
 				}
-				this.SetLoadconfigFWUpdateEnability(true, true);
 		}
 
 		private void SetLoadconfigFWUpdateEnability(bool isConfigMenuEnbale, bool isFirmwareMenuEnable)
