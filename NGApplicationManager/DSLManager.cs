@@ -198,11 +198,14 @@ namespace NGApplicationManager
 					ScannerEx listed = OnlineScannerTree.FirstOrDefault(s => s.Scanner.SerialNumber == scanner.SerialNumber);
 					if (listed == null)
 					{
-						listed = new ScannerEx();
+						listed = new ScannerEx { Scanner = scanner };
 						OnlineScannerTree.Add(listed);
 						attached.Add(listed);
 					}
-					listed.Scanner = scanner;
+					else
+					{
+						listed.Scanner = scanner;
+					}
 
 					foreach (RSMScanner offline in OfflineScannerTree.Where(s => s.SerialNumber == scanner.SerialNumber).ToList())
 					{
@@ -302,7 +305,6 @@ namespace NGApplicationManager
 			}
 
 			job.ScannerPlugInObject = plugIn;
-			job.ConfigurationFile = file;
 			return job;
 		}
 
@@ -470,8 +472,11 @@ namespace NGApplicationManager
 			DSLScannerJob job = SwapJob;
 			List<ScannerEx> added = scanners.Where(s => s.Scanner.Model == job.ScannerPlugInObject.Model && !job.TargetScannerList.Contains(s)).ToList();
 
-			job.TargetScannerList.AddRange(added);
-			RunJob(job, added);
+			if (added.Count > 0)
+			{
+				job.TargetScannerList.AddRange(added);
+				RunJob(job, added);
+			}
 		}
 
 		#endregion
