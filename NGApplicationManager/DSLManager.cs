@@ -207,11 +207,13 @@ namespace NGApplicationManager
 						listed.Scanner = scanner;
 					}
 
+					// The offline tree holds what the registry holds, so only a scanner coming back
+					// from it has a registry entry to remove.
 					foreach (RSMScanner offline in OfflineScannerTree.Where(s => s.SerialNumber == scanner.SerialNumber).ToList())
 					{
 						OfflineScannerTree.Remove(offline);
+						key.DeleteValue(scanner.SerialNumber, false);
 					}
-					key.DeleteValue(scanner.SerialNumber, false);
 				}
 			}
 
