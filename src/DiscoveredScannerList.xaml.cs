@@ -930,7 +930,7 @@ namespace NGDiscoveredScannerListContent
 					}
 					else
 					{
-						// This path neither loads nor cancels scannerJob.
+						ApplicationManager.GetManager().DSL.CancelJob(scannerJob);
 						this.ShowInvalidConfiguratinError(configfile[0]);
 					}
 
@@ -973,8 +973,8 @@ namespace NGDiscoveredScannerListContent
 
 		/// <summary>
 		/// The modal wait dialog blocks here until DSL_DSLAsyncCommandCompleted closes it.
-		/// IsWaitDialogActive and waitDialog must be set before ShowDialog, and the refresh is
-		/// started before them, so a completion that arrives early may find waitDialog unset.
+		/// IsWaitDialogActive and waitDialog are set before the refresh starts, so a completion
+		/// that arrives early still finds the dialog to close.
 		/// </summary>
 		private void ucMenuBar_Refresh()
 		{
@@ -982,13 +982,12 @@ namespace NGDiscoveredScannerListContent
 				
 				Mouse.OverrideCursor = Cursors.Wait;
 				
-				ApplicationManager.GetManager().DSL.RefreshOnlineScannerListAsync();
-				
 				this.IsWaitDialogActive = true;
 
                 waitDialog = new WaitAnimationDialog();
 
                 waitDialog.Owner = ApplicationManager.GetManager().MainWindowObject as Window;
+				ApplicationManager.GetManager().DSL.RefreshOnlineScannerListAsync();
                 waitDialog.ShowDialog();
 		}
 
@@ -1042,8 +1041,8 @@ namespace NGDiscoveredScannerListContent
 		}
 
 		/// <summary>
-		/// Both menus start enabled; any busy scanner disables both, and each scanner's plug-in
-		/// sets the firmware menu by its firmware-download capability.
+		/// Both menus start enabled; any busy scanner disables both, and any scanner whose plug-in
+		/// cannot download firmware disables the firmware menu.
 		/// </summary>
 		private void SetMenuOptionActivation()
 		{
@@ -1080,7 +1079,7 @@ namespace NGDiscoveredScannerListContent
 			if (plugin.FirmwareDownloadCapability == GlobalEnumerations.FirmwareDownloadCapabilities.Bundle
 			|| plugin.FirmwareDownloadCapability == GlobalEnumerations.FirmwareDownloadCapabilities.SBundle)
 			{
-				SetLoadconfigFWUpdateEnability(true, true);
+				SetLoadconfigFWUpdateEnability(true, ucMenuBar.miUpdateFirmware.IsEnabled);
 			}
 			else
 			{
