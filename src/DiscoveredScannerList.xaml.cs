@@ -302,11 +302,11 @@ namespace NGDiscoveredScannerListContent
 
 			if (filename != null && filename.Contains("\\"))
 			{
-				string[] histring = filename.Split('\\');
+				string[] pathParts = filename.Split('\\');
 
-				if (histring.Length > 0)
+				if (pathParts.Length > 0)
 				{
-					name = histring[histring.Length - 1];
+					name = pathParts[pathParts.Length - 1];
 				}
 			}
 			else
@@ -327,11 +327,11 @@ namespace NGDiscoveredScannerListContent
 		private void ShowConfigurationPluginNotFoundError(string filename)
 		{
 			string name = string.Empty;
-			string[] histring = filename.Split('\\');
+			string[] pathParts = filename.Split('\\');
 
-			if (histring.Length > 0)
+			if (pathParts.Length > 0)
 			{
-				name = histring[histring.Length - 1];
+				name = pathParts[pathParts.Length - 1];
 			}
 
 			MessageDialog dlg = new MessageDialog();
@@ -878,11 +878,11 @@ namespace NGDiscoveredScannerListContent
 							// with no backslash is shown as empty.
 							if (configfile[0].Contains('\\'))
 							{
-								string[] histring = configfile[0].Split('\\');
+								string[] pathParts = configfile[0].Split('\\');
 
-								if (histring.Length > 0)
+								if (pathParts.Length > 0)
 								{
-									filename = histring[histring.Length - 1];
+									filename = pathParts[pathParts.Length - 1];
 								}
 							}
 							this.ShowMessageDialog(scannerJob.ErrorType, filename);
