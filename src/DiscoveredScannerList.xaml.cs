@@ -801,9 +801,9 @@ namespace NGDiscoveredScannerListContent
 		{
             // Snapshot of the selection taken before hot swap changes it, used below to restore
             // the selection if select-all-similar leaves nothing selected.
-            Collection<ScannerEx> list = new Collection<ScannerEx>(this.ucOnlineList.SelectedItems.ToList<ScannerEx>());
+            Collection<ScannerEx> previousSelection = new Collection<ScannerEx>(this.ucOnlineList.SelectedItems.ToList<ScannerEx>());
 
-		    ObservableCollection<ScannerEx> list2 = new ObservableCollection<ScannerEx>();
+		    ObservableCollection<ScannerEx> restoredSelection = new ObservableCollection<ScannerEx>();
 
 			if (ucOnlineList.SelectedItems.Count == 0) // sometimes critical Execution error if call hotswap with out selection
 			{
@@ -830,12 +830,12 @@ namespace NGDiscoveredScannerListContent
 
                     if (ucOnlineList.SelectedItems.Count == 0) // sometimes critical Execution error if call hotswap with out selection
                     {
-                        foreach (ScannerEx scanner in list)
+                        foreach (ScannerEx scanner in previousSelection)
                         {
-                            list2.Add(scanner);
+                            restoredSelection.Add(scanner);
                         }
 
-                        ucOnlineList.SelectedItems = list2;
+                        ucOnlineList.SelectedItems = restoredSelection;
                     }
 				}
 
